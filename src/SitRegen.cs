@@ -38,7 +38,7 @@ namespace SitRegen
         }
     }
 
-    [BepInPlugin("JalbeNia.SitRegen", "SitRegen", "1.0.6")]
+    [BepInPlugin(PluginGuid, PluginName, PluginVersion)]
     public class SitRegenPlugin : BaseUnityPlugin
     {
         public const string PluginGuid = "JalbeNia.SitRegen";
